@@ -98,7 +98,7 @@ namespace SolvaVex.Tools.Iterator.Invoke {
             }
             if (this._callback != null) {
                 try {
-                    var invocationResult = new InvocationResult<T>((T)result, arguments, exception);
+                    var invocationResult = new InvocationResult<T>(exception == null ? (T)result : default(T), arguments, exception);
                     this._callback.Invoke(invocationResult);
                 }
                 catch (Exception) {

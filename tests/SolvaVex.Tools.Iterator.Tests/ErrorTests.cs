@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Xunit;
 
@@ -7,7 +8,19 @@ namespace SolvaVex.Tools.Iterator.Tests
 {
     public class ErrorTests
     {
+        public struct Ratio
+        {
+            public int Value;
+
+            public Ratio(int divisor)
+            {
+                Value = 10 / divisor;
+            }
+        }
+
         private static string Invert(int divisor) => (10 / divisor).ToString();
+
+        private static int Div(int a, int b) => a / b;
 
         private static void Check(int divisor)
         {
@@ -41,6 +54,23 @@ namespace SolvaVex.Tools.Iterator.Tests
             Assert.Equal(3, actions.Count);
             Assert.IsType<DivideByZeroException>(actions[1].Exception.InnerException);
             Assert.Null(actions[2].Exception);
+        }
+
+        [Fact]
+        public void FailedValueTypeCallsReachTheCallbackWithDefaultValue()
+        {
+            var divisions = new List<InvocationResult<int>>();
+            var ratios = new List<InvocationResult<Ratio>>();
+
+            var quotients = Iterator.Execute(() => Div(10, Iterator.Range(-1, 1)), false, r => divisions.Add(r));
+            var built = Iterator.Execute(() => new Ratio(Iterator.Range(-1, 1)), false, r => ratios.Add(r));
+
+            Assert.Equal(new[] { -10, 10 }, quotients);
+            Assert.Equal(new[] { -10, 0, 10 }, divisions.ConvertAll(r => r.Value));
+            Assert.IsType<DivideByZeroException>(divisions[1].Exception.InnerException);
+            Assert.Equal(new[] { -10, 10 }, built.Select(r => r.Value));
+            Assert.Equal(new[] { -10, 0, 10 }, ratios.ConvertAll(r => r.Value.Value));
+            Assert.IsType<DivideByZeroException>(ratios[1].Exception.InnerException);
         }
     }
 }

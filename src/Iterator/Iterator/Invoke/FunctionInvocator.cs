@@ -61,7 +61,7 @@ namespace SolvaVex.Tools.Iterator.Invoke
             {
                 try
                 {
-                    var result = new InvocationResult<T>((T)value, arguments, exception);
+                    var result = new InvocationResult<T>(exception == null ? (T)value : default(T), arguments, exception);
                     _callback(result);
                 }
                 catch (Exception)
