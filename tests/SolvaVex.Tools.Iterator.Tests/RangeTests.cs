@@ -9,7 +9,7 @@ namespace SolvaVex.Tools.Iterator.Tests
         private static int Add(int a, int b) => a + b;
 
         [Fact]
-        public void FixedRangesIncludeBothBoundsWithStepOrOne()
+        public void FixedRangesRunFromLowerBoundUpToUpperByStepOrOne()
         {
             Assert.Equal(new[] { 1, 4, 7 }, Iterator.Execute(() => Same(Iterator.Range(1, 8, 3))));
             Assert.Equal(new[] { 0.5, 1.5, 2.5 }, Iterator.Execute(() => Same(Iterator.Range(0.5, 2.5))));
