@@ -223,7 +223,7 @@ namespace SolvaVex.Tools.Iterator {
                     if (callExpression.Method.Name == "EnumeratorParallel") {
                         Expression enumeratorArgumentExpression = callExpression.Arguments[0];
                         var enumerable = GetArgumentValue<IEnumerable>(enumeratorArgumentExpression);
-                        return new EnumeratorParalelIterator(enumerable);
+                        return new EnumeratorParallelIterator(enumerable);
                     }
                     if (callExpression.Method.Name == "Range") {
                         var returnType = callExpression.Method.ReturnType;

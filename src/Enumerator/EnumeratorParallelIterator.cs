@@ -6,11 +6,11 @@ using SolvaVex.Tools.Iterator.InvocationArgument;
 
 namespace SolvaVex.Tools.Iterator.Enumerator
 {
-   internal class EnumeratorParalelIterator : Iterator
+   internal class EnumeratorParallelIterator : Iterator
    {
       private readonly IEnumerable _enumerable;
 
-      public EnumeratorParalelIterator(IEnumerable enumerable)
+      public EnumeratorParallelIterator(IEnumerable enumerable)
       {
          _enumerable = enumerable;
       }
