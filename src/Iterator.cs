@@ -227,36 +227,36 @@ namespace SolvaVex.Tools.Iterator {
                     }
                     if (callExpression.Method.Name == "Range") {
                         var returnType = callExpression.Method.ReturnType;
-                        Type standaerdIteratorType = typeof(RangeIterator<>);
+                        Type standardIteratorType = typeof(RangeIterator<>);
                         Type dynamicIteratorType = typeof(RangeDynamicIterator<>);
-                        var rangeIterator = CreateRangeIterator(returnType, callExpression, standaerdIteratorType, dynamicIteratorType);
+                        var rangeIterator = CreateRangeIterator(returnType, callExpression, standardIteratorType, dynamicIteratorType);
                         if (rangeIterator != null)
                             return rangeIterator;
                     }
 
                     if (callExpression.Method.Name == "RangeParallel") {
                         var returnType = callExpression.Method.ReturnType;
-                        Type standartIteratorType = typeof(RangeParallelIterator<>);
+                        Type standardIteratorType = typeof(RangeParallelIterator<>);
                         Type dynamicIteratorType = typeof(RangeDynamicParallelIterator<>);
-                        var rangeIterator = CreateRangeIterator(returnType, callExpression, standartIteratorType, dynamicIteratorType);
+                        var rangeIterator = CreateRangeIterator(returnType, callExpression, standardIteratorType, dynamicIteratorType);
                         if (rangeIterator != null)
                             return rangeIterator;
                     }
 
                     if (callExpression.Method.Name == "Random") {
                         var returnType = callExpression.Method.ReturnType;
-                        Type standaerdIteratorType = typeof(RandomIterator<>);
+                        Type standardIteratorType = typeof(RandomIterator<>);
                         Type dynamicIteratorType = typeof(RandomDynamicIterator<>);
-                        var randomIterator = CreateRandomIterator(returnType, callExpression, standaerdIteratorType, dynamicIteratorType);
+                        var randomIterator = CreateRandomIterator(returnType, callExpression, standardIteratorType, dynamicIteratorType);
                         if (randomIterator != null)
                             return randomIterator;
                     }
 
                     if (callExpression.Method.Name == "RandomParallel") {
                         var returnType = callExpression.Method.ReturnType;
-                        Type standartIteratorType = typeof(RandomParallelIterator<>);
+                        Type standardIteratorType = typeof(RandomParallelIterator<>);
                         Type dynamicIteratorType = typeof(RandomDynamicParallelIterator<>);
-                        var randomIterator = CreateRandomIterator(returnType, callExpression, standartIteratorType, dynamicIteratorType);
+                        var randomIterator = CreateRandomIterator(returnType, callExpression, standardIteratorType, dynamicIteratorType);
                         if (randomIterator != null)
                             return randomIterator;
                     }
@@ -271,20 +271,20 @@ namespace SolvaVex.Tools.Iterator {
             return new MethodArgumentIterator(unaryExpression);
         }
 
-        public static Iterator CreateRandomIterator(Type returnType, MethodCallExpression callExpression, Type standartIteratorType, Type dynamicIteratorType) {
+        public static Iterator CreateRandomIterator(Type returnType, MethodCallExpression callExpression, Type standardIteratorType, Type dynamicIteratorType) {
             if (returnType == typeof(int)) {
-                return CreateRandomIterator(callExpression, new IntRandomEnumeratorFactory(), standartIteratorType, dynamicIteratorType);
+                return CreateRandomIterator(callExpression, new IntRandomEnumeratorFactory(), standardIteratorType, dynamicIteratorType);
             }
             if (returnType == typeof(double)) {
-                return CreateRandomIterator(callExpression, new DoubleRandomEnumeratorFactory(), standartIteratorType, dynamicIteratorType);
+                return CreateRandomIterator(callExpression, new DoubleRandomEnumeratorFactory(), standardIteratorType, dynamicIteratorType);
             }
             return null;
         }
 
-        private static Iterator CreateRandomIterator<T>(MethodCallExpression callExpression, IRandomEnumeratorFactory<T> randomEnumeratorFactory, Type standartIteratorType, Type dynamicIteratorType) {
+        private static Iterator CreateRandomIterator<T>(MethodCallExpression callExpression, IRandomEnumeratorFactory<T> randomEnumeratorFactory, Type standardIteratorType, Type dynamicIteratorType) {
             Iterator iterator = null;
             if (callExpression.Arguments[0].Type == typeof(T)) {
-                iterator = CreateRandomIterator<T, T, int>(callExpression, standartIteratorType, randomEnumeratorFactory);
+                iterator = CreateRandomIterator<T, T, int>(callExpression, standardIteratorType, randomEnumeratorFactory);
             }
             else if (callExpression.Arguments[0].Type == typeof(Func<object[], T>)) {
                 iterator = CreateRandomIterator<T, Func<object[], T>, Func<object[], int>>(callExpression, dynamicIteratorType, randomEnumeratorFactory);
@@ -300,20 +300,20 @@ namespace SolvaVex.Tools.Iterator {
             return (Iterator)Activator.CreateInstance(type, value, to, count, randomEnumeratorFactory);
         }
 
-        public static Iterator CreateRangeIterator(Type returnType, MethodCallExpression callExpression, Type standartIteratorType, Type dynamicIteratorType) {
+        public static Iterator CreateRangeIterator(Type returnType, MethodCallExpression callExpression, Type standardIteratorType, Type dynamicIteratorType) {
             if (returnType == typeof(int)) {
-                return CreateRangeIterator(callExpression, new IntRangeEnumeratorFactory(), standartIteratorType, dynamicIteratorType, 1);
+                return CreateRangeIterator(callExpression, new IntRangeEnumeratorFactory(), standardIteratorType, dynamicIteratorType, 1);
             }
             if (returnType == typeof(double)) {
-                return CreateRangeIterator(callExpression, new DoubleRangeEnumeratorFactory(), standartIteratorType, dynamicIteratorType, 1);
+                return CreateRangeIterator(callExpression, new DoubleRangeEnumeratorFactory(), standardIteratorType, dynamicIteratorType, 1);
             }
             return null;
         }
 
-        private static Iterator CreateRangeIterator<T>(MethodCallExpression callExpression, IRangeEnumeratorFactory<T> rangeEnumeratorFactory, Type standartIteratorType, Type dynamicIteratorType, T defaultStep) {
+        private static Iterator CreateRangeIterator<T>(MethodCallExpression callExpression, IRangeEnumeratorFactory<T> rangeEnumeratorFactory, Type standardIteratorType, Type dynamicIteratorType, T defaultStep) {
             Iterator iterator = null;
             if (callExpression.Arguments[0].Type == typeof(T)) {
-                iterator = CreateRangeIterator<T, T>(callExpression, defaultStep, standartIteratorType, rangeEnumeratorFactory);
+                iterator = CreateRangeIterator<T, T>(callExpression, defaultStep, standardIteratorType, rangeEnumeratorFactory);
             }
             else if (callExpression.Arguments[0].Type == typeof(Func<object[], T>)) {
                 iterator = CreateRangeIterator<T, Func<object[], T>>(callExpression, args => defaultStep, dynamicIteratorType, rangeEnumeratorFactory);
