@@ -293,11 +293,11 @@ namespace SolvaVex.Tools.Iterator {
         }
 
         private static Iterator CreateRandomIterator<T, TArg, TCount>(MethodCallExpression callExpression, Type iteratorType, IRandomEnumeratorFactory<T> randomEnumeratorFactory) {
-            var value = GetArgumentValue<TArg>(callExpression.Arguments[0]);
-            var to = GetArgumentValue<TArg>(callExpression.Arguments[1]);
+            var minValue = GetArgumentValue<TArg>(callExpression.Arguments[0]);
+            var maxValue = GetArgumentValue<TArg>(callExpression.Arguments[1]);
             var count = GetArgumentValue<TCount>(callExpression.Arguments[2]);
             Type type = iteratorType.MakeGenericType(typeof(T));
-            return (Iterator)Activator.CreateInstance(type, value, to, count, randomEnumeratorFactory);
+            return (Iterator)Activator.CreateInstance(type, minValue, maxValue, count, randomEnumeratorFactory);
         }
 
         public static Iterator CreateRangeIterator(Type returnType, MethodCallExpression callExpression, Type standardIteratorType, Type dynamicIteratorType) {

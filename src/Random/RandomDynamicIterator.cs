@@ -21,17 +21,17 @@ namespace SolvaVex.Tools.Iterator.Random {
 
         private readonly Func<Object[], T> _minValue;
 
-        private readonly IRandomEnumeratorFactory<T> _rangeEnumeratorFactory;
+        private readonly IRandomEnumeratorFactory<T> _randomEnumeratorFactory;
 
         #endregion
 
         #region Constructors and Destructors
 
-        public RandomDynamicIterator(Func<Object[], T> minValue, Func<Object[], T> maxValue, Func<Object[], Int32> count, IRandomEnumeratorFactory<T> rangeEnumeratorFactory) {
+        public RandomDynamicIterator(Func<Object[], T> minValue, Func<Object[], T> maxValue, Func<Object[], Int32> count, IRandomEnumeratorFactory<T> randomEnumeratorFactory) {
             this._minValue = minValue;
             this._maxValue = maxValue;
             this._count = count;
-            this._rangeEnumeratorFactory = rangeEnumeratorFactory;
+            this._randomEnumeratorFactory = randomEnumeratorFactory;
         }
 
         #endregion
@@ -44,7 +44,7 @@ namespace SolvaVex.Tools.Iterator.Random {
             T maxValue = this._maxValue(arguments);
             Int32 count = this._count(arguments);
 
-            IEnumerable<T> enumerator = this._rangeEnumeratorFactory.CreateEnumerator(minValue, maxValue, count);
+            IEnumerable<T> enumerator = this._randomEnumeratorFactory.CreateEnumerator(minValue, maxValue, count);
             this.Iterate(argumentList, enumerator);
         }
 

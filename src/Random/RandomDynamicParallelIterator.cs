@@ -15,7 +15,7 @@ namespace SolvaVex.Tools.Iterator.Random {
 
         #region Constructors and Destructors
 
-        public RandomDynamicParallelIterator(Func<Object[], T> minValue, Func<Object[], T> maxValue, Func<Object[], Int32> count, IRandomEnumeratorFactory<T> rangeEnumeratorFactory) : base(minValue, maxValue, count, rangeEnumeratorFactory) {
+        public RandomDynamicParallelIterator(Func<Object[], T> minValue, Func<Object[], T> maxValue, Func<Object[], Int32> count, IRandomEnumeratorFactory<T> randomEnumeratorFactory) : base(minValue, maxValue, count, randomEnumeratorFactory) {
         }
 
         #endregion
