@@ -207,7 +207,7 @@ namespace SolvaVex.Tools.Iterator {
         }
 
         public static Iterator CreateIterator(Expression expression) {
-            var unaryExpression = expression;
+            var originalExpression = expression;
             if (expression.NodeType == ExpressionType.Convert) {
                 var convertExpression = (UnaryExpression)expression;
                 expression = convertExpression.Operand;
@@ -268,7 +268,7 @@ namespace SolvaVex.Tools.Iterator {
                     return new ConstantArgumentIterator(constantExpression.Value);
                 }
             }
-            return new MethodArgumentIterator(unaryExpression);
+            return new MethodArgumentIterator(originalExpression);
         }
 
         public static Iterator CreateRandomIterator(Type returnType, MethodCallExpression callExpression, Type standardIteratorType, Type dynamicIteratorType) {
