@@ -334,8 +334,7 @@ namespace SolvaVex.Tools.Iterator {
 
         private static T GetArgumentValue<T>(Expression argumentExpression) {
             var expression = Expression.Lambda<Func<T>>(argumentExpression);
-            T result = expression.Compile().Invoke();
-            return result;
+            return expression.Compile().Invoke();
         }
 
         private static bool IsIterationArgument(Expression expression) {
